@@ -59,6 +59,7 @@ public class InLevelPanel : EffectWidget
         mTimeText = CandyUtils.FindComponent<Text>(mTimeLayerGo, "Time");
         mTimeTextRootGo = CandyUtils.FindGameObject(gameObject, "TimeTextRoot");
         mTimeTextRootAnimator = mTimeTextRootGo.GetComponent<Animator>();
+        CandyUtils.FindGameObject(gameObject, "cloth").GetComponent<Button>().onClick.AddListener(() => PanelManager.Create<ChangeClothPanel>("UI/Prefabs/ChangeClothPanel", GameObject.Find("Canvas")));
 
         if(needShowHome)
         {

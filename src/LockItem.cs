@@ -143,8 +143,8 @@ public class LockItem : MonoBehaviour {
 
     void OnElementClick()
     {
-        // Tapping the card selects an owned skin or buys a coin skin; IAP-locked items do nothing
-        // here.
+        // Tapping the card selects an owned skin, buys a coin skin or asks the store for an IAP
+        // one.
         if(lockState == GameManager.LockType.Unlock)
         {
             OnSelectBtnClick();
@@ -152,6 +152,10 @@ public class LockItem : MonoBehaviour {
         else if(lockState == GameManager.LockType.CoinLock)
         {
             OnCoinBtnClick();
+        }
+        else if(lockState == GameManager.LockType.IapLock)
+        {
+            OnIapBtnClick();
         }
         
     }

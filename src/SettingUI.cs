@@ -273,10 +273,26 @@ public class SettingUI : MonoBehaviour
 
     void OnNoadsClick()
     {
+        GameApplication.Instance.IapBuy("noads", (bool result, string productidentifier, string receipt) =>
+        {
+            if (result)
+                PlayerPrefs.SetInt("is_noads", 1);
+        });
     }
 
+    /// <summary>
+    /// Unlocks each skin whose purchase key the store gives back.
+    /// </summary>
     private void OnRestoreClick()
     {
+        GameApplication.Instance.IapRestore((string[] productIds) =>
+        {
+            foreach (ItemTemplate tem in ItemTemplate.GetAll())
+            {
+                if (System.Array.IndexOf(productIds, tem.purchaseKey) >= 0)
+                    GameManager.Instance.UnlockItem(tem.key);
+            }
+        });
     }
 
     void OnVibrateClick()
