@@ -19,6 +19,9 @@ public abstract class GameTest
     {
         Engine.Reset();
         Singleton<GameManager>.applicationIsQuitting = false;
+        Singleton<GameApplication>.applicationIsQuitting = false;
+        Singleton<GameAchievement>.applicationIsQuitting = false;
+        Singleton<SampleSound2D>.applicationIsQuitting = false;
         typeof(InLevelPanel).GetField("needShowLogo", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, true);
         Engine.RegisterScene("Game", Program.BuildGameScene);
     }
