@@ -27,7 +27,9 @@ public class JobTests : GameTest
         Stick.OnDrag(At(175, 100));
         Assert.Equal(-90, aim.eulerAngles.z, 3);
         Assert.Equal(0.5f, strength, 3);
-        Stick.OnEndDrag(At(175, 100));
+        Stick.OnDrag(At(25, 100));
+        Assert.Equal(90, aim.eulerAngles.z, 3);
+        Stick.OnEndDrag(At(25, 100));
         Engine.Run(0.3f);
         Assert.Equal(1, ends);
         Assert.Equal(0f, Find("HandlePanel", "bg").GetComponent<Image>().color.a, 3);
@@ -207,6 +209,7 @@ public class JobTests : GameTest
         Assert.Equal("music_on", music.GetComponent<Image>().sprite.name);
 
         Click(Find(setting, "settingBtn"));
+        Assert.Contains("Button1", Sounds());
         Engine.Run(0.3f);
         Assert.Equal(-90f, Find(setting, "Rate").GetComponent<RectTransform>().anchoredPosition.y, 2);
         Assert.Equal(-180f, music.GetComponent<RectTransform>().anchoredPosition.y, 2);
@@ -214,6 +217,7 @@ public class JobTests : GameTest
 
         Click(music);
         Assert.True(SampleSound2D.IsBackgroundMute);
+        Assert.True(Object.FindObjectsOfType<AudioSource>().First().mute);
         Assert.Equal("music_off", music.GetComponent<Image>().sprite.name);
         Assert.Equal(new[] { "False" }, Events("setting", "isopen"));
 
