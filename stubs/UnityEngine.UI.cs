@@ -12,7 +12,6 @@ namespace UnityEngine.Events
     {
         List<UnityAction> mListeners = new List<UnityAction>();
         public void AddListener(UnityAction call) { mListeners.Add(call); }
-        public void RemoveListener(UnityAction call) { mListeners.Remove(call); }
         public void Invoke() { foreach (var call in mListeners.ToArray()) call(); }
     }
 }

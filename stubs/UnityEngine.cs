@@ -69,7 +69,6 @@ namespace UnityEngine
         }
 
         public Transform transform { get { return (Transform)components[0]; } }
-        public GameObject gameObject { get { return this; } }
         public bool activeSelf { get { return mActive; } }
         public bool activeInHierarchy { get { return mActive && (parentGo == null || parentGo.activeInHierarchy); } }
 
@@ -162,7 +161,6 @@ namespace UnityEngine
         public Vector3 localPosition;
         public Vector3 localScale = Vector3.one;
         public Vector3 localEulerAngles;
-        public Quaternion rotation { get { return Quaternion.Euler(localEulerAngles); } }
         public Transform parent { get { return gameObject.parentGo == null ? null : gameObject.parentGo.transform; } }
         public Transform root { get { return parent == null ? this : parent.root; } }
         public int childCount { get { return Children.Count; } }
@@ -500,9 +498,7 @@ namespace UnityEngine
         public const float PI = (float)Math.PI;
         public const float Rad2Deg = 180f / PI;
         public static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }
-        public static float Sin(float f) { return (float)Math.Sin(f); }
         public static float Cos(float f) { return (float)Math.Cos(f); }
         public static float Clamp01(float f) { return Math.Clamp(f, 0f, 1f); }
-        public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
     }
 }

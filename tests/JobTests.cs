@@ -86,8 +86,10 @@ public class JobTests : GameTest
         Assert.Equal(new[] { MTApplication.TapticImpactType.Medium }, MTApplication.taptics);
         Assert.Equal(3f, GameObject.Find("ball_hittarget").transform.position.x);
         Assert.Equal(2, Game.GetCurrentCoin());
+        Assert.Equal("+2", GameObject.Find("AddCoinHit").GetComponent<Text>().text);
         Assert.Equal("0", Text(Find("Canvas", "CoinLayer"), "num"));
         Engine.Run(1.5f);
+        Assert.Null(GameObject.Find("AddCoinHit"));
         Assert.Equal("2", Text(Find("Canvas", "CoinLayer"), "num"));
         Assert.Equal(box.transform, Find("Camera", "BombCamera").GetComponent<Cinemachine.CinemachineVirtualCamera>().Follow);
     }
@@ -135,8 +137,11 @@ public class JobTests : GameTest
     public void Success_text_shows_a_random_banner_until_its_animation_event()
     {
         LoadGame();
+        Press();
         foreach (var t in Object.FindObjectsOfType<Target>())
             while (t.lifeNum > 0) Collide(t.gameObject, "Ball");
+        Engine.Run(1f);
+        Assert.Equal(10f, Game.mCurrentLeftTime);
         var text = Object.FindObjectOfType<SuccessText>().gameObject;
         Assert.Matches("^text_0[1-5]$", Find(text, "Image").GetComponent<Image>().sprite.name);
         Assert.NotNull(GameObject.Find("SuccessParticlePanel"));
