@@ -33,7 +33,8 @@ public static class Program
     public static int Main()
     {
         Engine.RegisterScene("Game", BuildGameScene);
-        GameObject.DontDestroyOnLoad(GameAchievement.Instance);
+        // Made at launch, so the player is signed in on the first frame.
+        var achievement = GameAchievement.Instance;
         SceneManager.LoadScene("Game");
         Engine.Run(3f);
 
