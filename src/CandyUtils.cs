@@ -11,22 +11,33 @@ public class CandyUtils
     private static Dictionary<string, float> s_lastClickTime = new Dictionary<string, float>();
 
     /// <summary>
-    /// The nearest descendant of that name, breadth-first, inactive ones included.
+    /// Every descendant of root, breadth-first, inactive ones included.
     /// </summary>
-    public static GameObject FindGameObject(GameObject parent, string name)
+    private static IEnumerable<Transform> Descendants(Transform root)
     {
         var queue = new Queue<Transform>();
-        queue.Enqueue(parent.transform);
+        queue.Enqueue(root);
         while (queue.Count > 0)
         {
             Transform current = queue.Dequeue();
             for (int i = 0; i < current.childCount; i++)
             {
                 Transform child = current.GetChild(i);
-                if (child.gameObject.name == name)
-                    return child.gameObject;
+                yield return child;
                 queue.Enqueue(child);
             }
+        }
+    }
+
+    /// <summary>
+    /// The nearest descendant of that name, breadth-first, inactive ones included.
+    /// </summary>
+    public static GameObject FindGameObject(GameObject parent, string name)
+    {
+        foreach (Transform child in Descendants(parent.transform))
+        {
+            if (child.gameObject.name == name)
+                return child.gameObject;
         }
         return null;
     }
@@ -52,16 +63,11 @@ public class CandyUtils
     /// </summary>
     public static void AutoSetLabel(GameObject root)
     {
-        var queue = new Queue<Transform>();
-        queue.Enqueue(root.transform);
-        while (queue.Count > 0)
+        foreach (Transform current in Descendants(root.transform))
         {
-            Transform current = queue.Dequeue();
             Text text = current.GetComponent<Text>();
             if (text != null && current.gameObject.name.StartsWith("@"))
                 text.text = StringTemplate.Tem(current.gameObject.name.Substring(1)).text;
-            for (int i = 0; i < current.childCount; i++)
-                queue.Enqueue(current.GetChild(i));
         }
     }
 

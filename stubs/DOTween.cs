@@ -149,7 +149,7 @@ namespace DG.Tweening
 
     public static class ShortcutExtensions
     {
-        static Tweener To(Transform target, float duration, Func<Vector3> get, Action<Vector3, Vector3, float> set)
+        static Tweener To(float duration, Func<Vector3> get, Action<Vector3, Vector3, float> set)
         {
             var t = new Tweener { duration = duration };
             Vector3 from = Vector3.zero;
@@ -160,25 +160,25 @@ namespace DG.Tweening
 
         public static Tweener DOAnchorPosY(this RectTransform target, float endValue, float duration)
         {
-            return To(target, duration, () => target.anchoredPosition, (from, now, e) =>
+            return To(duration, () => target.anchoredPosition, (from, now, e) =>
                 target.anchoredPosition = new Vector2(now.x, from.y + (endValue - from.y) * e));
         }
 
         public static Tweener DOLocalRotate(this Transform target, Vector3 endValue, float duration)
         {
-            return To(target, duration, () => target.localEulerAngles, (from, now, e) =>
+            return To(duration, () => target.localEulerAngles, (from, now, e) =>
                 target.localEulerAngles = from + (endValue - from) * e);
         }
 
         public static Tweener DOScale(this Transform target, float endValue, float duration)
         {
-            return To(target, duration, () => target.localScale, (from, now, e) =>
+            return To(duration, () => target.localScale, (from, now, e) =>
                 target.localScale = from + (Vector3.one * endValue - from) * e);
         }
 
         public static Tweener DOJump(this Transform target, Vector3 endValue, float jumpPower, int numJumps, float duration)
         {
-            return To(target, duration, () => target.position, (from, now, e) =>
+            return To(duration, () => target.position, (from, now, e) =>
             {
                 float hop = e * numJumps % 1f;
                 target.position = Vector3.Lerp(from, endValue, e) + new Vector3(0, jumpPower * 4f * hop * (1f - hop), 0);

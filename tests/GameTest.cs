@@ -56,13 +56,19 @@ public abstract class GameTest
         target.SendMessage("OnCollisionEnter2D", new Collision2D { gameObject = Tagged(tag), contacts = new[] { new ContactPoint2D { point = new Vector2(3, 4) } } });
     }
 
-    /// <summary>Hits every target to death, then ends their death animations.</summary>
-    protected static void FinishLevel()
+    /// <summary>Hits every target to death.</summary>
+    protected static Target[] KillTargets()
     {
         var targets = Object.FindObjectsOfType<Target>();
         foreach (var t in targets)
             while (t.lifeNum > 0) Collide(t.gameObject, "Ball");
-        foreach (var t in targets) t.gameObject.SendMessage("OpenAniFinish");
+        return targets;
+    }
+
+    /// <summary>Hits every target to death, then ends their death animations.</summary>
+    protected static void FinishLevel()
+    {
+        foreach (var t in KillTargets()) t.gameObject.SendMessage("OpenAniFinish");
         Engine.Step(0.02f);
     }
 

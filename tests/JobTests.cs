@@ -138,8 +138,7 @@ public class JobTests : GameTest
     {
         LoadGame();
         Press();
-        foreach (var t in Object.FindObjectsOfType<Target>())
-            while (t.lifeNum > 0) Collide(t.gameObject, "Ball");
+        KillTargets();
         Engine.Run(1f);
         Assert.Equal(10f, Game.mCurrentLeftTime);
         var text = Object.FindObjectOfType<SuccessText>().gameObject;
