@@ -85,8 +85,9 @@ public class GameAchievement : Singleton<GameAchievement>
         if (Social.localUser.authenticated)
         {
             string achievementName = "Reach" + stage;
-            if (Application.platform == RuntimePlatform.Android)
-                androidAchievementDict.TryGetValue(achievementName, out achievementName);
+            // An Android stage without a GPGS ID is not reported.
+            if (Application.platform == RuntimePlatform.Android && !androidAchievementDict.TryGetValue(achievementName, out achievementName))
+                return;
             // 100 marks the achievement as fully unlocked.
             Social.ReportProgress(achievementName, 100.0f, (bool success) =>
             {

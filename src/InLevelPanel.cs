@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -249,7 +250,7 @@ public class InLevelPanel : EffectWidget
 
         // 7.5 seconds shows as "07:50"; Replace swaps the decimal point for a colon, so the text
         // reads like a clock rather than minutes:seconds.
-        mTimeText.text = string.Format("{0:00.00}", leftTime).Replace('.', ':');
+        mTimeText.text = string.Format(CultureInfo.InvariantCulture, "{0:00.00}", leftTime).Replace('.', ':');
     }
 
     public void SetText(string text)
@@ -284,6 +285,7 @@ public class InLevelPanel : EffectWidget
     private void Reborn()
     {
         mTimeTextRootAnimator.Play("TimeTextRoot@Idle");
+        isHurryColor = false;
         SetTimeText(GameManager.Instance.mCurrentLeftTime);
     }
 }

@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -60,7 +61,9 @@ public class RuleTests : GameTest
         LoadGame();
         var panel = Object.FindObjectOfType<InLevelPanel>();
         var root = Find(panel.gameObject, "TimeTextRoot");
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
         panel.SetTimeText(7.5f);
+        CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
         Assert.Equal("07:50", Text(root, "Time"));
         panel.SetTimeText(3f);
         Assert.Equal("TimeTextRoot@ShakeIn", State(root));
@@ -71,6 +74,10 @@ public class RuleTests : GameTest
         Assert.Equal("TimeTextRoot@SpecialIn", State(root));
         Game.Reborn();
         Assert.Equal("10:00", Text(root, "Time"));
+        panel.SetTimeText(2f);
+        Game.levelTime = 2f;
+        Game.Reborn();
+        Assert.Equal("TimeTextRoot@ShakeIn", State(root));
 
         Assert.True(Find(Find(panel.gameObject, "2"), "fill").activeSelf);
         Assert.True(Find(Find(panel.gameObject, "3"), "now").activeSelf);
@@ -253,6 +260,9 @@ public class RuleTests : GameTest
         achievement.CheckAchievement();
         Assert.Equal(new[] { "progress GPGS_ACHIEVEMENT_ID_REACH10 100" }, Social.reports);
         PlayerPrefs.SetInt("real_level", 31);
+        achievement.CheckAchievement();
+        Assert.Single(Social.reports);
+        PlayerPrefs.SetInt("real_level", 178);
         achievement.CheckAchievement();
         Assert.Single(Social.reports);
 
