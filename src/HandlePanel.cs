@@ -19,8 +19,8 @@ public class HandlePanel : EffectWidget {
     RectTransform Rect_BG_Rocker;
     RectTransform Rect_Mask;
     RectTransform Rect_Circle;
-    Vector3 po = Vector3.zero;
-    Quaternion ToQuaternion;
+    Vector3 aimEuler = Vector3.zero;
+    Quaternion aimRotation;
     Image bgImage;
     Image circleImage;
 
@@ -62,7 +62,7 @@ public class HandlePanel : EffectWidget {
         IsInvertAim = PlayerPrefs.GetInt("is_aim_on", 0) == 1;
     }
 
-    void OnRockerPointerDown(RectTransform p1, Vector2 p2)
+    void OnRockerPointerDown(RectTransform dragRect, Vector2 pointerPos)
     {
         if(!canTouch)
         {
@@ -70,9 +70,9 @@ public class HandlePanel : EffectWidget {
         }
         // The stick is re-centred on each press, so distance and angle are always measured from
         // where the finger first landed.
-        Rect_BG_Rocker.anchoredPosition = p2;
-        Rect_Mask.anchoredPosition = p2;
-        Rect_Circle.anchoredPosition = p2;
+        Rect_BG_Rocker.anchoredPosition = pointerPos;
+        Rect_Mask.anchoredPosition = pointerPos;
+        Rect_Circle.anchoredPosition = pointerPos;
         // SetUpdate(true) lets the fade run on unscaled time, so it still plays while the game is
         // paused with timeScale at 0.
         DOTween.ToAlpha(() => bgImage.color, x => bgImage.color = x, 0.3f, 0.2f).SetUpdate(true);
@@ -88,9 +88,9 @@ public class HandlePanel : EffectWidget {
 
     bool isTouch = false;
     bool canTouch = false;
-    float euler_y;
+    float aimAngle;
     bool isDraging = false;
-    void OnRockerDraging(RectTransform p1, Vector2 p2)
+    void OnRockerDraging(RectTransform dragRect, Vector2 pointerPos)
     {
         if(!canTouch)
         {
@@ -102,50 +102,49 @@ public class HandlePanel : EffectWidget {
         }
         // Until the finger moves at least minStartDragOffset (2 units), the mask and circle stay
         // on the press point; after that the flag keeps this from running again until release.
-        if(!isDraging && Vector2.Distance(Rect_BG_Rocker.anchoredPosition, p2) >=minStartDragOffset)
+        if(!isDraging && Vector2.Distance(Rect_BG_Rocker.anchoredPosition, pointerPos) >=minStartDragOffset)
         {
-            Rect_Mask.anchoredPosition = p2;
-            Rect_Circle.anchoredPosition = p2;
+            Rect_Mask.anchoredPosition = pointerPos;
+            Rect_Circle.anchoredPosition = pointerPos;
             isDraging = true;
         }
 
-        euler_y = UGUITools.GetAngleMin(Rect_BG_Rocker.anchoredPosition + Vector2.up,
-               Rect_BG_Rocker.anchoredPosition, p1.anchoredPosition);
+        aimAngle = UGUITools.GetAngleMin(Rect_BG_Rocker.anchoredPosition + Vector2.up,
+               Rect_BG_Rocker.anchoredPosition, dragRect.anchoredPosition);
 
 
         // Adding 180 degrees turns the reported aim to point opposite to the drag.
-        int isInvert = IsInvertAim ? 180 : 0;
-        po.z = isInvert + euler_y;
-        ToQuaternion = Quaternion.Euler(po);
+        int invertAngle = IsInvertAim ? 180 : 0;
+        aimEuler.z = invertAngle + aimAngle;
+        aimRotation = Quaternion.Euler(aimEuler);
 
 
-        Rect_Circle.anchoredPosition = p2;
-        float d;
+        Rect_Circle.anchoredPosition = pointerPos;
+        float strength;
 
         // With a max distance the base is dragged along behind the finger: a finger 200 units away
         // with maxDistance 150 pulls the base 50 units toward it, leaving it exactly 150 away.
-        if(haveMaxDistance && Vector2.Distance(Rect_BG_Rocker.anchoredPosition, p2) > maxDistance)
+        if(haveMaxDistance && Vector2.Distance(Rect_BG_Rocker.anchoredPosition, pointerPos) > maxDistance)
         {
-            Vector2 restrict = Rect_BG_Rocker.anchoredPosition;
-            Rect_BG_Rocker.anchoredPosition = p2 - (Vector2.ClampMagnitude(p2 - restrict, maxDistance));
+            Rect_BG_Rocker.anchoredPosition = pointerPos - (Vector2.ClampMagnitude(pointerPos - Rect_BG_Rocker.anchoredPosition, maxDistance));
         }
 
-        if (!haveMaxDistance && Vector2.Distance(Rect_BG_Rocker.anchoredPosition, p2) > maxDistance)
+        if (!haveMaxDistance && Vector2.Distance(Rect_BG_Rocker.anchoredPosition, pointerPos) > maxDistance)
         {
             // Without it the base stays put and the knob is clamped to the 150-unit ring instead.
-            Rect_Circle.anchoredPosition = Rect_BG_Rocker.anchoredPosition + (Vector2.ClampMagnitude(p2 - Rect_BG_Rocker.anchoredPosition, maxDistance));
+            Rect_Circle.anchoredPosition = Rect_BG_Rocker.anchoredPosition + (Vector2.ClampMagnitude(pointerPos - Rect_BG_Rocker.anchoredPosition, maxDistance));
         }
-        // The knob ends up at most maxDistance from the base in both modes, so d stays between 0
-        // and 1, for example 75 / 150 = 0.5.
-        d = Vector2.Distance(Rect_BG_Rocker.anchoredPosition, Rect_Circle.anchoredPosition) / maxDistance;
+        // The knob ends up at most maxDistance from the base in both modes, so strength stays
+        // between 0 and 1, for example 75 / 150 = 0.5.
+        strength = Vector2.Distance(Rect_BG_Rocker.anchoredPosition, Rect_Circle.anchoredPosition) / maxDistance;
 
         if(OnMoveInfo!= null)
         {
-            OnMoveInfo(ToQuaternion, d);
+            OnMoveInfo(aimRotation, strength);
         }
     }
 
-    void OnRockerDragEnd(RectTransform p1, Vector2 p2)
+    void OnRockerDragEnd(RectTransform dragRect, Vector2 pointerPos)
     {
         if(!canTouch)
         {
