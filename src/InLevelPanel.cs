@@ -18,7 +18,7 @@ public class InLevelPanel : EffectWidget
 
 
     bool isShow;
-    private HandlePanel handelPanel;
+    private HandlePanel handlePanel;
     
     GameObject mLogoLayerGo;
     GameObject mHintLayerGo;
@@ -111,10 +111,10 @@ public class InLevelPanel : EffectWidget
         GameObject handleGo = CandyUtils.FindGameObject("Canvas", "HandlePanel");
         if (handleGo)
         {
-            handelPanel = handleGo.GetComponent<HandlePanel>();
+            handlePanel = handleGo.GetComponent<HandlePanel>();
             // Any joystick press counts as "continue": the first touch both starts aiming and
             // hides the overlay.
-            handelPanel.OnMoveStart += OnContinueClick;
+            handlePanel.OnMoveStart += OnContinueClick;
         }
 
 
@@ -164,17 +164,17 @@ public class InLevelPanel : EffectWidget
 
         // Fixed at three sub-level markers named "1" to "3": those before the current one show
         // filled, the current one shows "now", and later ones show neither.
-        for(int currentLevel = 1; currentLevel <= 3; ++currentLevel)
+        for(int subLevel = 1; subLevel <= 3; ++subLevel)
         {
-            var currentLevelGo = CandyUtils.FindGameObject(mLevelLayerGo, currentLevel.ToString());
-            var nowGo = CandyUtils.FindGameObject(currentLevelGo, "now");
-            var fillGo = CandyUtils.FindGameObject(currentLevelGo, "fill");
-            if(currentLevel == currentSubLevel)
+            var subLevelGo = CandyUtils.FindGameObject(mLevelLayerGo, subLevel.ToString());
+            var nowGo = CandyUtils.FindGameObject(subLevelGo, "now");
+            var fillGo = CandyUtils.FindGameObject(subLevelGo, "fill");
+            if(subLevel == currentSubLevel)
             {
                 nowGo.SetActive(true);
                 fillGo.SetActive(false);
             }
-            else if(currentLevel < currentSubLevel)
+            else if(subLevel < currentSubLevel)
             {
                 fillGo.SetActive(true);
                 nowGo.SetActive(false);
@@ -226,8 +226,8 @@ public class InLevelPanel : EffectWidget
         var changeButtonGo = CandyUtils.FindGameObject(gameObject, "cloth");
         changeButtonGo.SetActive(false);
 
-        var rankButton = CandyUtils.FindGameObject(gameObject, "ranking");
-        rankButton.SetActive(false);
+        var rankButtonGo = CandyUtils.FindGameObject(gameObject, "ranking");
+        rankButtonGo.SetActive(false);
     }
 
     public void SetTimeText(float leftTime)
@@ -270,9 +270,9 @@ public class InLevelPanel : EffectWidget
         // during shutdown.
         if (Singleton<GameManager>.applicationIsQuitting == false)
         {
-            if (handelPanel)
+            if (handlePanel)
             {
-                handelPanel.OnMoveStart -= OnContinueClick;
+                handlePanel.OnMoveStart -= OnContinueClick;
             }
 
             GameManager.Instance.OnLevelReborn -= Reborn;

@@ -127,8 +127,8 @@ public class LockItem : MonoBehaviour {
 
             OnSelectBtnClick();
             CallRefresh();
-            var prafabGo = CandyUtils.InstantiatePrefab("Effect/clothParticle");
-            prafabGo.transform.position = transform.position;
+            var particleGo = CandyUtils.InstantiatePrefab("Effect/clothParticle");
+            particleGo.transform.position = transform.position;
             SampleSound2D.PlayEffect("Buy");
 
         }

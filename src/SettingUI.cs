@@ -169,13 +169,13 @@ public class SettingUI : MonoBehaviour
         // Stops a running close so its OnComplete cannot hide buttons that are now opening.
         DOTween.Kill("Hide");
         isSettingShow = true;
-        var mTargetPosY = 0f;
+        var targetPosY = 0f;
         for (int i = 0; i < mImageList.Count; i++)
         {
-            mTargetPosY -= offset;
+            targetPosY -= offset;
             var go = mImageList[i].gameObject;
             go.SetActive(true);
-            mImageList[i].rectTransform.DOAnchorPosY(mTargetPosY, openTime).SetEase(Ease.OutBack).SetId("Show");
+            mImageList[i].rectTransform.DOAnchorPosY(targetPosY, openTime).SetEase(Ease.OutBack).SetId("Show");
         }
         mSettingMaskGo.SetActive(true);
         // Reset to fully clear so the fade always starts from zero, even if a close was cut off

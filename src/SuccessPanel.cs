@@ -59,9 +59,9 @@ public class SuccessPanel : EffectWidget
         int subLevel = Singleton<GameManager>.Instance.GetCurrentSubLevel();
         for (int i = 1; i <= 3; i++)
         {
-            var tGo = CandyUtils.FindGameObject(container, i.ToString());
-            var nowGo = CandyUtils.FindGameObject(tGo, "now");
-            var fillGo = CandyUtils.FindGameObject(tGo, "fill");
+            var subLevelGo = CandyUtils.FindGameObject(container, i.ToString());
+            var nowGo = CandyUtils.FindGameObject(subLevelGo, "now");
+            var fillGo = CandyUtils.FindGameObject(subLevelGo, "fill");
             if (i == subLevel)
             {
                 nowGo.SetActive(true);
@@ -151,7 +151,7 @@ public class SuccessPanel : EffectWidget
     {
         Singleton<GameManager>.Instance.AddCoin(coinNum, false);
         CoinLayerUI coinScript = mCoinUiGo.GetComponent<CoinLayerUI>();
-        Vector3 pos2 = CandyUtils.FindGameObject(mCoinUiGo, "targetPos").transform.position;
+        Vector3 targetPos = CandyUtils.FindGameObject(mCoinUiGo, "targetPos").transform.position;
         Vector3 originPos = mDoubleCoinGo.transform.position;
         var game = GameObject.Find("Game");
         for (int i = 0; i < coinNum; i++)
@@ -160,14 +160,13 @@ public class SuccessPanel : EffectWidget
             coinGo.transform.position = originPos;
             var sequence = DOTween.Sequence();
             // Random 0.1 to 1 s delays stagger the coins instead of launching them all together.
-            var dDelay = Random.Range(0.1f, 1f);
-            sequence.AppendInterval(dDelay);
-            var dPos = new Vector3(coinGo.transform.position.x + Random.Range(-5f, 5f), coinGo.transform.position.y - Random.Range(-1f, 1f), 0);
-            var dPos2 = pos2;
+            var delayTime = Random.Range(0.1f, 1f);
+            sequence.AppendInterval(delayTime);
+            var randPos = new Vector3(coinGo.transform.position.x + Random.Range(-5f, 5f), coinGo.transform.position.y - Random.Range(-1f, 1f), 0);
             sequence
-                .Append(coinGo.transform.DOJump(dPos, 3, 1, 0.5f))
-                .InsertCallback(dDelay + 0.4f, () => { coinGo.GetComponent<SpriteRenderer>().sortingOrder = 99; })
-                .Append(coinGo.transform.DOJump(dPos2, 1, 1, 0.5f))
+                .Append(coinGo.transform.DOJump(randPos, 3, 1, 0.5f))
+                .InsertCallback(delayTime + 0.4f, () => { coinGo.GetComponent<SpriteRenderer>().sortingOrder = 99; })
+                .Append(coinGo.transform.DOJump(targetPos, 1, 1, 0.5f))
                 .AppendCallback(() =>
                 {
                     coinScript.AddCoinAni(1);
