@@ -47,8 +47,7 @@ public class SettingUI : MonoBehaviour
         // all of them.
         for (int i = 0; i < m_buttonNameList.Count; i++)
         {
-            SettingBtnEnum settingBtn = m_buttonNameList[i];
-            AddButton(settingBtn);
+            AddButton(m_buttonNameList[i]);
         }
         mSettingGo = CandyUtils.FindGameObject(gameObject, "settingBtn");
         mSettingGo.GetComponent<Button>().onClick.AddListener(OnSettingClick);
@@ -173,8 +172,7 @@ public class SettingUI : MonoBehaviour
         for (int i = 0; i < mImageList.Count; i++)
         {
             targetPosY -= offset;
-            var go = mImageList[i].gameObject;
-            go.SetActive(true);
+            mImageList[i].gameObject.SetActive(true);
             mImageList[i].rectTransform.DOAnchorPosY(targetPosY, openTime).SetEase(Ease.OutBack).SetId("Show");
         }
         mSettingMaskGo.SetActive(true);

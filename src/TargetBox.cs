@@ -85,7 +85,6 @@ public class TargetBox : Target
         Singleton<GameManager>.Instance.AddCoin(coinNum,false);
         CoinLayerUI coinScript = uiGo.GetComponent<CoinLayerUI>();
         GameObject targetPosGo = CandyUtils.FindGameObject(uiGo, "targetPos");
-        Vector3 targetPos = targetPosGo.transform.position;
         for (int i=0;i< coinNum; i++)
         {
             GameObject coinGo = CandyUtils.InstantiatePrefab("Entities/Prefabs/object/coinGot",gameObject);
